@@ -232,7 +232,6 @@ public class ButtonSequence : MonoBehaviour
     public IEnumerator WrongButtonPressed()
     {
 
-        inputActive = false;
         //disables visuals
         for (int i = 0; i < sequence.Length; i++)
         {
@@ -244,6 +243,7 @@ public class ButtonSequence : MonoBehaviour
         //auto restarts sequence
         currentKey = 0;
         AssignImages();
+        inputActive = false;
 
         //wait until end of penalty time
         yield return new WaitForSeconds(penaltyTime);

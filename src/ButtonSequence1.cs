@@ -88,6 +88,8 @@ public class ButtonSequence1 : MonoBehaviour
             sequenceP1[i] = GameObject.FindGameObjectsWithTag("Image1")[i];
         }
 
+        // The completion time counts from when this round's arrows appear.
+        timer = 0;
         AssignImages();
 
     }
@@ -129,10 +131,9 @@ public class ButtonSequence1 : MonoBehaviour
     {
         for (int i = array.Length - 1; i > 0; i--)
         {
-            // The upper bound of the int overload of Random.Range is exclusive, so rnd is always
-            // below i and an element never stays in place. With 4 sprites this yields only 6 of
-            // the 24 orderings.
-            int rnd = Random.Range(0, i);
+            // The upper bound of the int overload of Random.Range is exclusive, so i + 1 lets
+            // element i stay in place and every one of the 24 orderings can occur.
+            int rnd = Random.Range(0, i + 1);
             Sprite temp = array[i];
             array[i] = array[rnd];
             array[rnd] = temp;
@@ -299,7 +300,7 @@ public class ButtonSequence1 : MonoBehaviour
 
     /// <summary>
     /// Arms the shot and stops the timer, so the logged time covers the span from when the arrows
-    /// appear to the last correct key. A penalty resets it to zero.
+    /// appear to the last correct key. A penalty resets it to zero as well.
     /// </summary>
     void SequenceComplete()
     {

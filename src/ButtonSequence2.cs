@@ -86,6 +86,8 @@ public class ButtonSequence2 : MonoBehaviour
             sequenceP2[i] = GameObject.FindGameObjectsWithTag("Image2")[i];
         }
 
+        // The completion time counts from when this round's arrows appear.
+        timer = 0;
         AssignImages();
     }
 
@@ -123,10 +125,9 @@ public class ButtonSequence2 : MonoBehaviour
     {
         for (int i = array.Length - 1; i > 0; i--)
         {
-            // The upper bound of the int overload of Random.Range is exclusive, so rnd is always
-            // below i and an element never stays in place. With 4 sprites only 6 of the 24
-            // orderings can occur.
-            int rnd = Random.Range(0, i);
+            // The upper bound of the int overload of Random.Range is exclusive, so i + 1 lets
+            // element i stay in place and every one of the 24 orderings can occur.
+            int rnd = Random.Range(0, i + 1);
             Sprite temp = array[i];
             array[i] = array[rnd];
             array[rnd] = temp;

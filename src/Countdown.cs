@@ -30,6 +30,7 @@ public class Countdown : MonoBehaviour
 
         beginButton.interactable = false;
         countdown = 3;
+        countdownText.text = countdown.ToString();
         countdownText.enabled = true;
         // Ticks once per second after a one-second delay: shows 2, 1, "GO!", then on the fourth
         // tick starts the game, so the round begins about 4 seconds after pressing.
