@@ -62,13 +62,12 @@ public class ButtonSequence : MonoBehaviour
             gap += image.GetComponent<RectTransform>().rect.width + imageGap;
         }
 
-        // Picks up the spawned images by tag, so any other object tagged "Image" in the scene can
-        // land in this array instead; the scene must hold at least noOfImages of them or the index
-        // throws.
+        // Picks up the spawned images in the order they were made, left to right: they are the
+        // last noOfImages children of this container.
         sequence = new GameObject[noOfImages];
         for (int i = 0; i < sequence.Length; i++)
         {
-            sequence[i] = GameObject.FindGameObjectsWithTag("Image")[i];
+            sequence[i] = transform.GetChild(transform.childCount - noOfImages + i).gameObject;
         }
 
         AssignImages();
@@ -202,7 +201,7 @@ public class ButtonSequence : MonoBehaviour
         }
 
         //if time runs out during the round run code
-        if (timerBar.fillAmount <= 0)
+        if (gameActive && timerBar.fillAmount <= 0)
         {
             GameOver(false);
         }

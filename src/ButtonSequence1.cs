@@ -83,9 +83,8 @@ public class ButtonSequence1 : MonoBehaviour
 
         for (int i = 0; i < sequenceP1.Length; i++)
         {
-            // FindGameObjectsWithTag returns every object with the tag in no guaranteed order, so
-            // the slot order here need not match the left-to-right layout.
-            sequenceP1[i] = GameObject.FindGameObjectsWithTag("Image1")[i];
+            // The arrows just made are the last noOfImages children, in their left-to-right order.
+            sequenceP1[i] = transform.GetChild(transform.childCount - noOfImages + i).gameObject;
         }
 
         // The completion time counts from when this round's arrows appear.

@@ -81,9 +81,8 @@ public class ButtonSequence2 : MonoBehaviour
 
         for (int i = 0; i < sequenceP2.Length; i++)
         {
-            // FindGameObjectsWithTag returns every object with the tag in no guaranteed order, so
-            // the slot order here need not match the left-to-right layout.
-            sequenceP2[i] = GameObject.FindGameObjectsWithTag("Image2")[i];
+            // The arrows just made are the last noOfImages children, in their left-to-right order.
+            sequenceP2[i] = transform.GetChild(transform.childCount - noOfImages + i).gameObject;
         }
 
         // The completion time counts from when this round's arrows appear.

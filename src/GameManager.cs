@@ -144,8 +144,6 @@ public class GameManager : MonoBehaviour
             Destroy(butseqP2.sequenceP2[i]);
         }
 
-        explText.enabled = false;
-
         aim1.playerImage.color = Color.white;
         aim2.playerImage.color = Color.white;
 
@@ -155,6 +153,7 @@ public class GameManager : MonoBehaviour
     void CountdownComplete()
     {
         gameActive = true;
+        explText.enabled = false;
     }
 
     private void Update()
@@ -296,13 +295,13 @@ public class GameManager : MonoBehaviour
     IEnumerator FadeFromBlack()
     {
         anim.SetTrigger("Fade");
-        return null;
+        yield return null;
     }
 
     IEnumerator FadeToBlack()
     {
         anim.SetTrigger("Fade");
-        return null;
+        yield return null;
     }
 
     public IEnumerator ReadyGameUI()

@@ -244,5 +244,8 @@ public class JobTests : Play
         Assert.All(Arrows(0), a => Assert.True(a.GetComponent<Image>().enabled));
         Do("wait 7");
         Assert.Equal("You Lose!", Find<Text>("Explanation Text").text);
+        Do("click Begin Button");
+        Do("wait 0.5");
+        Assert.False(Find<Button>("Begin Button").interactable);
     }
 }

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: the hit zone's edges and the shuffled arrows.
+/// The rules that the jobs rest on: the hit zone's edges, the shuffled arrows and the fades.
 /// </summary>
 public class RuleTests : Play
 {
@@ -58,5 +59,15 @@ public class RuleTests : Play
             Do("wait 1.1");
         }
         Assert.Equal(4, leading.Count);
+    }
+
+    [Fact]
+    public void TheTransitionFadesToBlackAndBack()
+    {
+        Open(1);
+        GameManager gm = Find<GameManager>("Game Manager");
+        gm.StartCoroutine(gm.Transition());
+        Do("wait 3.1");
+        Assert.Equal(2, Regex.Matches(log.ToString(), "trigger: Black Screen Fade").Count);
     }
 }

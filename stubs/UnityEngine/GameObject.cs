@@ -166,12 +166,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs the routine at once up to its first yield; a null routine starts nothing.
+        /// Runs the routine at once up to its first yield; a null routine throws, as in the engine.
         /// </summary>
         public void StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
-                return;
+                throw new NullReferenceException("routine is null");
             Engine.Routine started = new Engine.Routine { owner = this, routine = routine };
             Engine.routines.Add(started);
             Engine.Step(started);
@@ -191,6 +191,8 @@ namespace UnityEngine
             parent = p;
             p?.children.Add(this);
         }
+
+        public int childCount => children.Count;
 
         public Transform GetChild(int index)
         {
