@@ -55,7 +55,7 @@ public static class Scenes
         MakeButton("Restart Button", "Restart", menu.Start2Player).transform.SetParent(endGame.transform);
         MakeButton("Menu Button", "Main Menu", menu.ReturnToMainMenu).transform.SetParent(endGame.transform);
 
-        GameObject arrow = Prefab("Arrow", "Untagged");
+        GameObject arrow = Prefab("Arrow");
         (dynamic aim1, dynamic butseq1) = Player(1, arrow);
         (dynamic aim2, dynamic butseq2) = Player(2, arrow);
         aim1.aim = aim2;
@@ -117,7 +117,7 @@ public static class Scenes
 
         GameObject generator = MakeNode("Image Generator");
         ButtonSequence butseq = generator.AddComponent<ButtonSequence>();
-        butseq.image = Prefab("Arrow", "Image");
+        butseq.image = Prefab("Arrow");
         butseq.explText = MakeText("Explanation Text", "Press the keys in the order shown");
         butseq.explText.enabled = false;
         butseq.timerBar = MakeImage("Timer Bar", "timer bar");
@@ -174,12 +174,11 @@ public static class Scenes
     /// <summary>
     /// A prefab is kept under an inactive holder, so it is neither found nor shown.
     /// </summary>
-    static GameObject Prefab(string name, string tag)
+    static GameObject Prefab(string name)
     {
         GameObject holder = MakeNode("Prefabs");
         holder.SetActive(false);
         GameObject prefab = MakeNode(name, holder);
-        prefab.tag = tag;
         prefab.AddComponent<Image>();
         prefab.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
         return prefab;
