@@ -56,8 +56,7 @@ public class ButtonSequence : MonoBehaviour
         {
             // Each image is placed gap units to the right of the previous one; with a 100-wide
             // image the x offsets are 0, 150, 300, 450.
-            GameObject sequenceImage = (Instantiate(image, new Vector3(rt.position.x + gap, rt.position.y, rt.position.z), rt.rotation)
-                as GameObject).GetComponent<RectTransform>().gameObject;
+            GameObject sequenceImage = Instantiate(image, new Vector3(rt.position.x + gap, rt.position.y, rt.position.z), rt.rotation);
             sequenceImage.GetComponent<RectTransform>().SetParent(GetComponent<RectTransform>());
             gap += image.GetComponent<RectTransform>().rect.width + imageGap;
         }
