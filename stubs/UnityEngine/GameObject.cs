@@ -122,11 +122,6 @@ namespace UnityEngine
         {
             return Engine.objects.Find(o => o.activeInHierarchy && o.tag == tag);
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.objects.FindAll(o => o.activeInHierarchy && o.tag == tag).ToArray();
-        }
     }
 
     public class Component : Object
